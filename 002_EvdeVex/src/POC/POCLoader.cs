@@ -28,13 +28,13 @@ namespace EvdeVex.POC
                 LoadConfig lc = JsonConvert.DeserializeObject<LoadConfig>(data);
                 if(lc == null)
                 {
-                    Console.WriteLine("Config could not be loaded! File content used + ", data);
+                    Console.WriteLine("Config could not be loaded! File content used " + data);
                     return;
                 }
 
                 if(lc.GlobalOptions == null)
                 {
-                    Console.WriteLine("Config did not contain GlobalOptions! File content used + ", data);
+                    Console.WriteLine("Config did not contain GlobalOptions! File content used " + data);
                     return;
                 }
 
