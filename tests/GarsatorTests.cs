@@ -26,7 +26,7 @@ public class GarsatorTests
     {
         string folder = Service.Folder();
         string sent = Path.Combine(folder, "watched", "sent.txt"), kept = Path.Combine(folder, "watched", "kept.txt");
-        var garsator = Service.Garsator(folder);
+        using var garsator = Service.Garsator(folder);
         using var service = Service.EvdeVex(Service.Config(folder, "Config.json", garsator.Address));
 
         using (var writer = new StreamWriter(new FileStream(sent, FileMode.Create, FileAccess.Write, FileShare.None)))
@@ -66,7 +66,7 @@ public class GarsatorTests
     {
         string folder = Service.Folder();
         Service.Config(folder, "configs/EvdeVex.json", "unused");
-        var garsator = Service.Garsator(folder);
+        using var garsator = Service.Garsator(folder);
         APIInit.apiAddress = garsator.Address;
         APIInit.login = "evdevex";
         APIInit.client = "tests";

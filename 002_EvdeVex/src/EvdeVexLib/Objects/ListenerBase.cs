@@ -43,7 +43,6 @@ namespace EvdeVexLib.Objects
         public void StopWatcher()
         {
             watcher?.Dispose();
-            watcher = null;
         }
 
         /// <summary>
