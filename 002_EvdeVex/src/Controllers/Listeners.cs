@@ -237,6 +237,7 @@ namespace EvdeVex.Controllers
             catch(Exception e)
             {
                 Console.WriteLine("Error while asking for Config " + e.Message);
+                Thread.Sleep(5000);
                 AskConfig();
             }
         }

@@ -8,7 +8,7 @@ namespace EvdeVexLib.Objects
     public class LoadConfig
     {
         public GlobalOptions GlobalOptions { get; set; }
-        public List<FileListener> FileListenerList { get; set; }
-        public List<DownloadListenerClass> DownloadListenerClassList { get; set; }
+        public List<FileListener> FileListenerList { get; set; } = new List<FileListener>();
+        public List<DownloadListenerClass> DownloadListenerClassList { get; set; } = new List<DownloadListenerClass>();
     }
 }
