@@ -16,8 +16,8 @@ namespace EvdeVex.Controllers
     [ApiController]
     public class Listeners : ControllerBase
     {
-        internal static List<FileListener> lf = new List<FileListener>();
-        internal static List<DownloadListenerClass> ldlc = new List<DownloadListenerClass>();
+        internal static List<FileListener> fileListeners = new List<FileListener>();
+        internal static List<DownloadListenerClass> downloadListeners = new List<DownloadListenerClass>();
 
         [HttpPut("options")]
         public string PutOptions(GlobalOptions o)
@@ -42,7 +42,7 @@ namespace EvdeVex.Controllers
         {
             Console.WriteLine("Enter Create FileListener");
             bool created = fl.CreateWatcher();
-            lf.Add(fl);
+            fileListeners.Add(fl);
 
             HttpContext.Response.StatusCode = created ? (int)HttpStatusCode.Created : (int)HttpStatusCode.InternalServerError;
 
@@ -55,9 +55,9 @@ namespace EvdeVex.Controllers
         {
             Console.WriteLine("Enter Patch FileListener");
 
-            var element = lf.Find(x => x._id == fl._id);
+            var element = fileListeners.Find(x => x._id == fl._id);
 
-            if (!lf.Contains(element))
+            if (!fileListeners.Contains(element))
             {
                 HttpContext.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
                 return "The element you are trying to modify did not exist in the list !";
@@ -89,16 +89,16 @@ namespace EvdeVex.Controllers
         {
             Console.WriteLine("Enter Delete FileListener");
 
-            var element = lf.Find(x => x._id == fl._id);
+            var element = fileListeners.Find(x => x._id == fl._id);
 
-            if (!lf.Contains(element))
+            if (!fileListeners.Contains(element))
             {
                 return "The element you are trying to suppress did not exist in the list !";
             }
             else
             {
                 element.StopWatcher();
-                lf.Remove(element);
+                fileListeners.Remove(element);
 
                 Console.WriteLine("Deleted FileListener");
 
@@ -112,7 +112,7 @@ namespace EvdeVex.Controllers
         {
             Console.WriteLine("Enter Create Downloadlistener");
             bool created = dlc.CreateWatcher();
-            ldlc.Add(dlc);
+            downloadListeners.Add(dlc);
             Console.WriteLine("Created downloadlistener " + created);
 
             HttpContext.Response.StatusCode = created ? (int)HttpStatusCode.Created : (int)HttpStatusCode.InternalServerError;
@@ -125,9 +125,9 @@ namespace EvdeVex.Controllers
         {
             Console.WriteLine("Enter Patch DownloadListener");
 
-            var element = ldlc.Find(x => x._id == dlc._id);
+            var element = downloadListeners.Find(x => x._id == dlc._id);
 
-            if (!ldlc.Contains(element))
+            if (!downloadListeners.Contains(element))
             {
                 HttpContext.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
                 return "The element you are trying to modify did not exist in the list !";
@@ -157,16 +157,16 @@ namespace EvdeVex.Controllers
         {
             Console.WriteLine("Enter Delete Downloadlistener");
 
-            var element = ldlc.Find(x => x._id == dlc._id);
+            var element = downloadListeners.Find(x => x._id == dlc._id);
 
-            if (!ldlc.Contains(element))
+            if (!downloadListeners.Contains(element))
             {
                 return "The element you are trying to suppress did not exist in the list !";
             }
             else
             {
                 element.StopWatcher();
-                ldlc.Remove(element);
+                downloadListeners.Remove(element);
 
                 Console.WriteLine("Deleted downloadlistener");
 
@@ -209,10 +209,10 @@ namespace EvdeVex.Controllers
                     GlobalLib.suppressAfter = lc.GlobalOptions.suppressAfter;
                     GlobalLib.suppressFiles = lc.GlobalOptions.suppressFiles;
 
-                    foreach (var fl in lf) fl.StopWatcher();
-                    foreach (var dlc in ldlc) dlc.StopWatcher();
-                    lf.Clear();
-                    ldlc.Clear();
+                    foreach (var fl in fileListeners) fl.StopWatcher();
+                    foreach (var dlc in downloadListeners) dlc.StopWatcher();
+                    fileListeners.Clear();
+                    downloadListeners.Clear();
 
                     foreach (var l in lc.FileListenerList)
                     {
@@ -220,7 +220,7 @@ namespace EvdeVex.Controllers
 
                         if (created)
                         {
-                            lf.Add(l);
+                            fileListeners.Add(l);
                         }
                     }
 
@@ -230,7 +230,7 @@ namespace EvdeVex.Controllers
 
                         if (created)
                         {
-                            ldlc.Add(l);
+                            downloadListeners.Add(l);
                         }
                     }
             }

@@ -48,8 +48,8 @@ namespace EvdeVex.POC
 
                 APIVerbs.SetHeaders();
 
-                Listeners.lf.Clear();
-                Listeners.ldlc.Clear();
+                Listeners.fileListeners.Clear();
+                Listeners.downloadListeners.Clear();
 
                 foreach (var l in lc.FileListenerList)
                 {
@@ -57,7 +57,7 @@ namespace EvdeVex.POC
 
                     if (created)
                     {
-                        Listeners.lf.Add(l);
+                        Listeners.fileListeners.Add(l);
                     }
                 }
 
@@ -67,7 +67,7 @@ namespace EvdeVex.POC
 
                     if (created)
                     {
-                        Listeners.ldlc.Add(l);
+                        Listeners.downloadListeners.Add(l);
                     }
                 }
             }
