@@ -50,9 +50,7 @@ namespace APILib
             {
                 System.Console.WriteLine("Log API - Asking config to Garsator - " + apiAddress + CONFIGROUTE + "?service=" + service);
 
-                HttpResponseMessage response = await APIVerbs.DoGetAsync(CONFIGROUTE + "?service=" + service);
-
-                return response;
+                return await APIVerbs.DoGetAsync(CONFIGROUTE + "?service=" + service);
             }
             catch (System.Exception x)
             {

@@ -64,6 +64,6 @@ namespace EvdeVex
             OnStartupOver();
         }
 
-        public async void OnStartupOver() => POCLoader.LoadConfig();
+        public void OnStartupOver() => POCLoader.LoadConfig();
     }
 }

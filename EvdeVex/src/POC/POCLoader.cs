@@ -81,13 +81,10 @@ namespace EvdeVex.POC
 
         private static string GetDataFromConfigFile(string path)
         {
-            string data;
-
             using (var reader = new StreamReader(File.OpenRead(path)))
             {
-                data = reader.ReadToEnd();
+                return reader.ReadToEnd();
             }
-            return data;
         }
     }
 }
